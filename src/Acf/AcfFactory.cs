@@ -12,12 +12,12 @@ namespace Siemens.MC.Drives.Common.StartdriveLicense.Acf
     /// Concrete factory for this assembly. The scan in the base class finds AcfStartdriveLicense
     /// through its Acf attribute.
     /// </summary>
-    public class AcfFactory : MC.Drives.Common.StartdriveLicense.Basics.Acf.AcfFactoryBase
+    public class AcfFactory : AcfFactoryBase
     {
         /// <summary>
         /// Creates the AcfLicense
         /// </summary>
-        protected override MC.Drives.Common.StartdriveLicense.Basics.Acf.AcfFactoryBase CreateFactory()
+        protected override AcfFactoryBase CreateFactory()
         {
             // Clone needs a fresh instance of the concrete type, which the base class cannot
             // create itself.
