@@ -125,7 +125,7 @@ namespace Siemens.MC.Drives.Common.StartdriveLicense.Basics.Acf
         /// </returns>
         public ITypeAttributeInfo GetAcfTypeAttribute(string name)
         {
-            return (m_AcfInfo as IAcfInfo).GetAcfTypeAttribute(name);
+            return m_AcfInfo.GetAcfTypeAttribute(name);
         }
 
         /// <summary>
